@@ -1,0 +1,11 @@
+namespace EWOptima
+{
+    class Program
+    {
+        static void Main(string[] args)
+        {
+            var app = new EWOptima.EWOptimaApp();
+            app.Execute();
+        }
+    }
+}
